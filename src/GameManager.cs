@@ -143,11 +143,11 @@ public class GameManager : MonoBehaviour
     {
         if (!defeated)
         {
-            // The rollover from 59 to the next minute skips the wait, so seconds show 00 right
-            // away.
+            // Every tick waits one second; after 59 seconds the next tick rolls over to the next
+            // minute.
+            yield return new WaitForSeconds(1);
             if (timesec < 59)
             {
-                yield return new WaitForSeconds(1);
                 timesec++;
             }
             else
