@@ -84,6 +84,7 @@ namespace UnityEngine
 
         static void Kill(Object obj)
         {
+            if (obj.destroyed) return;
             if (obj is GameObject g)
             {
                 foreach (var child in objects.Where(o => o.transform.parent == g.transform).ToList()) Kill(child);
