@@ -32,7 +32,7 @@ public static class Program
     public static void Run(string line)
     {
         var words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-        if (words.Length != 2 && !(words.Length == 3 && words[0] == "hold")) throw new FormatException();
+        if (words.Length != (words.FirstOrDefault() == "hold" ? 3 : 2)) throw new FormatException();
         var gm = Object.FindObjectOfType<GameManager>();
         switch (words[0])
         {

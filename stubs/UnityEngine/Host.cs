@@ -49,7 +49,7 @@ namespace UnityEngine
 
             routines.RemoveAll(r => r.owner.destroyed || !r.owner.gameObject.activeInHierarchy);
             foreach (var r in routines.ToList())
-                if (routines.Contains(r) && r.due <= Time.time + Epsilon && !r.owner.destroyed && r.owner.gameObject.activeInHierarchy)
+                if (routines.Contains(r) && r.due <= Time.time + Epsilon)
                     Run(r);
 
             foreach (var (obj, due) in dueToDestroy.ToList())
