@@ -72,14 +72,15 @@ public static class Program
         var gm = Object.FindObjectOfType<GameManager>();
         var audio = Object.FindObjectOfType<AudioManager>();
         var player = gm.Player;
-        var flags = new[] { "Startable", "Start", "Ins", "Defeat" }.Where(gm.anim.GetBool).Append(gm.hp.GetBool("Warning") ? "Warning" : null);
+        var flags = new[] { "Startable", "Start", "Ins", "Defeat" }.Where(gm.anim.GetBool).ToList();
+        if (gm.hp.GetBool("Warning")) flags.Add("Warning");
         var turrets = Scene0.Turrets.Select((t, i) => $"turret {i + 1} " + (t == null ? "gone" : $"{t.health:F0}{(t.canvas.activeSelf ? " bar" : "")}{(t.shooting ? " shooting" : "")}"));
         audio.am.GetFloat("Volume", out float volume);
         var state = $"time {Time.time:F2}s  {gm.timetext.text}  {gm.killtext.text}  health {GameManager.health:F1}\n"
             + (player == null ? "player gone" : $"player {player.transform.position} facing {player.transform.eulerAngles.y:F0}  beam {(player.GetComponent<Charge>().lineRenderer.enabled ? "on" : "off")}  colour {player.GetComponent<Healthcolor>().mat.color}")
             + $"\n{string.Join("  ", turrets)}  enemies {Object.FindObjectsOfType<Enemycon>().Length}  bullets {Object.FindObjectsOfType<Bullet>().Length}\n"
             + $"sounds: {string.Join(" ", audio.sounds.Where(s => s.Source.isPlaying).Select(s => s.name))}\n"
-            + $"ui: {string.Join(" ", flags.Where(f => f != null))}  heal particle {(gm.healparticle.activeSelf ? "on" : "off")}  camera {gm.cameras.transform.position}  volume {volume:F2}";
+            + $"ui: {string.Join(" ", flags)}  heal particle {(gm.healparticle.activeSelf ? "on" : "off")}  camera {gm.cameras.transform.position}  volume {volume:F2}";
         return gm.anim.GetBool("Defeat") ? state + $"\ndefeat: {gm.defmin.text} {gm.defsec.text}  best: {gm.highmin.text} {gm.highsec.text}" : state;
     }
 }

@@ -36,15 +36,13 @@ public class GameTests
         return Time.time - start;
     }
 
-    static float Distance(Vector3 a, Vector3 b) => Vector3.Distance(a, b);
-
     void OntoNearSite() => Play("hold A 0.8", "hold W 1");
 
     [Fact]
     public void MenuButtonsShowInstructionsAndStartTheRun()
     {
         Assert.True(gm.anim.GetBool("Startable"));
-        Assert.True(Distance(gm.cameras.transform.position, new Vector3(5.3074f, 6.7053f, 30.239f)) < 2);
+        Assert.True(Vector3.Distance(gm.cameras.transform.position, new Vector3(5.3074f, 6.7053f, 30.239f)) < 2);
         Play("click Instructions");
         Assert.True(gm.anim.GetBool("Ins") && Playing("Button"));
         Play("wait 1", "click Back");
@@ -80,7 +78,7 @@ public class GameTests
     {
         var walking = Player.GetComponent<PlayerCont>().anim;
         Play("hold W 1");
-        Assert.True(Distance(Player.transform.position, new Vector3(4, 0, 13)) < 0.01f);
+        Assert.True(Vector3.Distance(Player.transform.position, new Vector3(4, 0, 13)) < 0.01f);
         Assert.True(walking.GetBool("Walking"));
         foreach (var (keys, facing) in new[] { ("W", 0), ("S", 180), ("D", 90), ("A", 270), ("WD", 45), ("WA", 315), ("SD", 135), ("SA", 225) })
         {
@@ -95,12 +93,12 @@ public class GameTests
     public void CameraEasesTowardThePlayerPlusItsOffset()
     {
         var target = Player.transform.position + new Vector3(0, 10, -10);
-        float before = Distance(gm.cameras.transform.position, target);
+        float before = Vector3.Distance(gm.cameras.transform.position, target);
         Play("wait 0.1");
-        float after = Distance(gm.cameras.transform.position, target);
+        float after = Vector3.Distance(gm.cameras.transform.position, target);
         Assert.True(after < before * 0.9f && after > before * 0.7f);
         Play("wait 3");
-        Assert.True(Distance(gm.cameras.transform.position, target) < 0.1f);
+        Assert.True(Vector3.Distance(gm.cameras.transform.position, target) < 0.1f);
     }
 
     [Fact]
@@ -109,8 +107,8 @@ public class GameTests
         OntoNearSite();
         var beam = Player.GetComponent<Charge>();
         Assert.True(beam.lineRenderer.enabled && NearTurret.shooting && Playing("Beam") && GameManager.drain);
-        Assert.True(Distance(beam.lineRenderer.GetPosition(0), beam.beamsite.transform.position) < 0.01f);
-        Assert.True(Distance(beam.lineRenderer.GetPosition(1), NearTurret.lightpoint.transform.position) < 0.01f);
+        Assert.True(Vector3.Distance(beam.lineRenderer.GetPosition(0), beam.beamsite.transform.position) < 0.01f);
+        Assert.True(Vector3.Distance(beam.lineRenderer.GetPosition(1), NearTurret.lightpoint.transform.position) < 0.01f);
         float health = GameManager.health;
         Play("wait 1");
         Assert.InRange(GameManager.health, health - 10.1f, health - 9.9f);
@@ -131,7 +129,7 @@ public class GameTests
         var fired = bullet.transform.position;
         float firedAt = Time.time;
         Assert.InRange(Until(() => Object.FindObjectsOfType<Bullet>().Length == 2, 2), 1.1f, 1.2f);
-        Assert.True(Distance(bullet.transform.position, fired + new Vector3(0, 0, 23)) < 0.5f);
+        Assert.True(Vector3.Distance(bullet.transform.position, fired + new Vector3(0, 0, 23)) < 0.5f);
 
         Until(() => Object.FindObjectOfType<Enemycon>() != null, 3);
         var enemy = Object.FindObjectOfType<Enemycon>();
@@ -169,7 +167,7 @@ public class GameTests
     {
         Play("click Startgame");
         Until(() => NearTurret.health < 100, 25);
-        var enemy = Object.FindObjectsOfType<Enemycon>().MinBy(e => Distance(e.transform.position, NearTurret.transform.position));
+        var enemy = Object.FindObjectsOfType<Enemycon>().MinBy(e => Vector3.Distance(e.transform.position, NearTurret.transform.position));
         var halted = enemy.transform.position;
         Assert.True(NearTurret.health == 80 && Playing("Hit"));
         Play("wait 0.02");
@@ -189,8 +187,8 @@ public class GameTests
         var enemy = Object.Instantiate(Object.FindObjectOfType<Spawner>().enemys[0], new Vector3(12, 0, 23), Quaternion.Euler(0, 180, 0));
         Play("wait 1");
         var pad = GameObject.Find("Heal pad").transform.position;
-        var ahead = enemy.transform.position + enemy.transform.forward * Distance(enemy.transform.position, pad);
-        Assert.True(Distance(ahead, pad) < 0.01f);
+        var ahead = enemy.transform.position + enemy.transform.forward * Vector3.Distance(enemy.transform.position, pad);
+        Assert.True(Vector3.Distance(ahead, pad) < 0.01f);
     }
 
     [Fact]
