@@ -43,7 +43,7 @@ public class Spawner : MonoBehaviour
             Instantiate(enemys[Random.Range(0,enemys.Length)],spawnplace.position, spawnplace.rotation);
             yield return new WaitForSeconds(rate/2);
             // Shortening steps: 0.1 down to 9, 0.3 down to 7, 0.1 down to 2, then 0.01 per cycle
-            // with no lower limit.
+            // down to 1.
             if (rate > 9)
             {
                 rate -= 0.1f;
@@ -56,7 +56,7 @@ public class Spawner : MonoBehaviour
             {
                 rate -= 0.1f;
             }
-            else
+            else if(rate > 1)
             {
                 rate -= 0.01f;
             }

@@ -160,6 +160,14 @@ public class GameTests
         }
         Assert.InRange(spawned[1] - spawned[0], 4.9f, 5.1f);
         Assert.True(spawned[3] - spawned[2] < spawned[2] - spawned[1]);
+
+        // Long after, the cycle stays at a second: of the ragdolls sent in place of enemies, each
+        // kept 20 s, about 20 stand.
+        Array.ForEach(Object.FindObjectsOfType<Enemycon>(), enemy => Object.Destroy(enemy.gameObject));
+        var spawner = Object.FindObjectOfType<Spawner>();
+        spawner.enemys = new[] { spawner.enemys[0].GetComponent<Enemycon>().ragdoll };
+        Play("wait 600");
+        Assert.InRange(Object.FindObjectsOfType<Ragdoll>().Length, 19, 21);
     }
 
     [Fact]
