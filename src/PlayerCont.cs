@@ -58,8 +58,9 @@ public class PlayerCont : MonoBehaviour
         else
         {
             anim.SetBool("Walking", false);
-            // With no key held, the position freezes, so the body does not slide when input stops.
-            rb.constraints = RigidbodyConstraints.FreezePosition;
+            // With no key held, position and rotation freeze, so the body neither slides nor tips
+            // when input stops.
+            rb.constraints = RigidbodyConstraints.FreezeAll;
         }
         // Runs after the single-key branch so that two held keys turn the player onto a diagonal.
         if(Input.GetKey(KeyCode.W) && Input.GetKey(KeyCode.D))

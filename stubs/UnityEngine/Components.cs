@@ -4,7 +4,7 @@ using UnityEngine.Audio;
 
 namespace UnityEngine
 {
-    public enum RigidbodyConstraints { None = 0, FreezePosition = 14, FreezeRotation = 112 }
+    public enum RigidbodyConstraints { None = 0, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
 
     public class Rigidbody : Component
     {
