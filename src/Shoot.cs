@@ -76,6 +76,8 @@ public class Shoot : MonoBehaviour
             Instantiate(explotionparticle, gameObject.transform.position, Quaternion.identity);
             FindObjectOfType<AudioManager>().Play("Explotion");
             Destroy(gameObject);
+            // Destroy waits for the end of the frame; no later physics step may explode it again.
+            enabled = false;
         }
     }
     /// <summary>
