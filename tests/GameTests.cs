@@ -151,7 +151,8 @@ public class GameTests
     {
         Play("click Startgame");
         var spawned = new System.Collections.Generic.List<float> { Time.time };
-        var spawns = Object.FindObjectOfType<Spawner>().spawns.Select(s => s.position).ToArray();
+        var spawner = Object.FindObjectOfType<Spawner>();
+        var spawns = spawner.spawns.Select(s => s.position).ToArray();
         for (int count = 0; spawned.Count < 4; count = Object.FindObjectsOfType<Enemycon>().Length)
         {
             Until(() => Object.FindObjectsOfType<Enemycon>().Length > count, 11);
@@ -164,7 +165,6 @@ public class GameTests
         // Long after, the cycle stays at a second: of the ragdolls sent in place of enemies, each
         // kept 20 s, about 20 stand.
         Array.ForEach(Object.FindObjectsOfType<Enemycon>(), enemy => Object.Destroy(enemy.gameObject));
-        var spawner = Object.FindObjectOfType<Spawner>();
         spawner.enemys = new[] { spawner.enemys[0].GetComponent<Enemycon>().ragdoll };
         Play("wait 600");
         Assert.InRange(Object.FindObjectsOfType<Ragdoll>().Length, 19, 21);
